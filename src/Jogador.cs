@@ -22,6 +22,9 @@ public class Jogador : MonoBehaviour
 
     private bool p1, p2, p3, gato, vendedor, crianca, colega, chefe, voltando, temRegador, temRegadorAgua, temBolinha, temDesenho, temCachorro, temFlor;
 
+    // Set when an area's fade starts, so it starts once and runs to the end.
+    private bool casaColorida, ruaColorida, escritorioColorido;
+
     /// <summary>
     /// Current area: 1 home, 2 street, 3 office; selects the camera limits and which completion
     /// check runs each frame.
@@ -55,11 +58,11 @@ public class Jogador : MonoBehaviour
         // Camera follows 2.2 units above the player, clamped to x 0..14 and never below y -4.
         if (lugar == 1)
         {
-            // Once all three plants are watered the home regains colour; this restarts the fade
-            // every frame while the flags hold, and voltando stops it after the player leaves the
-            // office.
-            if (p1 && p2 && p3 && !voltando)
+            // Once all three plants are watered the home regains colour; the fade starts once, on
+            // the first frame the flags hold, unless the player has already left the office.
+            if (p1 && p2 && p3 && !voltando && !casaColorida)
             {
+                casaColorida = true;
                 imgRegador2.enabled = false;
                 StartCoroutine(GrayscaleRoutine(duration, true, tv));
                 StartCoroutine(GrayscaleRoutine(duration, true, mesa));
@@ -81,8 +84,9 @@ public class Jogador : MonoBehaviour
         {
             // Street colour needs both the cat and the vendor helped; if the vendor is skipped it
             // never returns.
-            if (gato && vendedor && !voltando)
+            if (gato && vendedor && !voltando && !ruaColorida)
             {
+                ruaColorida = true;
                 StartCoroutine(GrayscaleRoutine(duration, true, backgroundrua));
                 StartCoroutine(GrayscaleRoutine(duration, true, backgroundrua2));
             }
@@ -103,8 +107,9 @@ public class Jogador : MonoBehaviour
         {
             // Office colour needs both the coworker and the boss; this check has no voltando
             // guard.
-            if (colega && chefe)
+            if (colega && chefe && !escritorioColorido)
             {
+                escritorioColorido = true;
                 StartCoroutine(GrayscaleRoutine(duration, true, backgroundescritorio));
             }
             camera.transform.position = new Vector3(transform.position.x, transform.position.y + 2.2f, -10);

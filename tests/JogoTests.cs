@@ -121,4 +121,12 @@ public class JogoTests
         Ve(saida, "namorada");
         Assert.Equal("menu: principal", Seguir("tocar namorada; E"));
     }
+
+    [Fact]
+    public void CadaAreaGanhaCorComOJogadorAindaNela()
+    {
+        Assert.Contains(" backgroundcasa=0 ", Jogar("tocar regador; E; tocar pia; E; tocar planta1; E; tocar planta2; E; tocar planta3; E; esperar 5"));
+        Assert.Contains(" backgroundrua=0 backgroundrua2=0 ", Seguir("tocar casaSaida; E; tocar bolinha; E; tocar gato; E; tocar cachorro; E; tocar vendedor; E; esperar 5"));
+        Assert.Contains(" backgroundescritorio=0 ", Seguir("tocar criança; E; tocar ruaSaida; E; tocar colega; E; tocar chefe; E; esperar 5"));
+    }
 }
