@@ -68,14 +68,15 @@ public static class Partida
             item.AddComponent<Collider2D>();
             var sprite = Ver<SpriteRenderer>(item);
             if (type is 2 or 3 or 4 or 9) item.AddComponent<AudioSource>();
-            if (comPensamento.Contains(item.name))
+            bool ajudavel = comPensamento.Contains(item.name);
+            if (ajudavel)
             {
                 marca.pensamento = new GameObject("pensamento");
                 marca.pensamento.SetActive(false);
                 marca.pedido = Ver<SpriteRenderer>(marca.pensamento, "pedido");
                 marca.feliz = Ver<SpriteRenderer>(marca.pensamento, "feliz");
             }
-            if (comPensamento.Contains(item.name) || type == 10) Colorir(sprite);
+            if (ajudavel || type == 10) Colorir(sprite);
             itens[item.name] = item;
         }
         jogador.criancaSprite = itens["criança"].GetComponent<SpriteRenderer>();
