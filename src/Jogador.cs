@@ -266,7 +266,7 @@ public class Jogador : MonoBehaviour
                         }
                     }
                     lugar = 2;
-                    gameObject.transform.position = new Vector2((float)64.28, -2.1f);
+                    gameObject.transform.position = new Vector2(64.28f, -2.1f);
                     break;
                 case "voltandoCasa":
                     // The partner appears at home; talking to her returns to the menu scene.
