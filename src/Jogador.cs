@@ -221,6 +221,7 @@ public class Jogador : MonoBehaviour
                     if (temCachorro){
                         StartCoroutine(GrayscaleRoutine(duration, true, interact.GetComponent<SpriteRenderer>()));
                         interact.GetComponent<Itens>().feito = true;
+                        temCachorro = false;
                         imgCachorro.enabled = false;
                         dog.enabled = false;
                         cachorro2.enabled = true;
